@@ -13,6 +13,7 @@ namespace RaltaLia
     /// <summary>
     /// LVFile defines the most basic behavior of a RaltaLia document.
     /// </summary>
+    [Serializable]
     public class LVFile : ISerializable
     {        
         public enum ParamId
@@ -84,6 +85,10 @@ namespace RaltaLia
             path = (string)info.GetValue("path", typeof(string));
             name = (string)info.GetValue("name", typeof(string));
             extension = (string)info.GetValue("extension", typeof(string));
+            members = new Hashtable();
+            members.Add(ParamId.Path, path);
+            members.Add(ParamId.Name, name);
+            members.Add(ParamId.Extension, extension);
         }
         #endregion
 
@@ -105,6 +110,7 @@ namespace RaltaLia
             set 
             { 
                 path = value;
+                members[ParamId.Path] = value;
                 if (mFileChanged != null)
                     mFileChanged(this, new FileEventArgs(id, ParamId.Path));
             }
@@ -117,6 +123,7 @@ namespace RaltaLia
             set 
             {
                 name = value;
+                members[ParamId.Name] = value;
                 if (mFileChanged != null)
                     mFileChanged(this, new FileEventArgs(id, ParamId.Name));
             }
@@ -130,6 +137,7 @@ namespace RaltaLia
             set 
             {
                 extension = value;
+                members[ParamId.Extension] = value;
                 if (mFileChanged != null)
                     mFileChanged(this, new FileEventArgs(id, ParamId.Extension));
             }
@@ -176,6 +184,9 @@ namespace RaltaLia
                 extension = System.IO.Path.GetExtension(value).Replace(".","");
                 name = System.IO.Path.GetFileNameWithoutExtension(value);
                 path = System.IO.Path.GetDirectoryName(value);
+                members[ParamId.Path] = path;
+                members[ParamId.Name] = name;
+                members[ParamId.Extension] = extension;
                 
                 if (mFileChanged != null)
                     mFileChanged(this, new FileEventArgs(id, ParamId.FileName));
@@ -196,7 +207,7 @@ namespace RaltaLia
         /// <returns>Requested or null if the field is invalid.</returns>
         public object this[int  aIndex]
         {
-            get{ return members[aIndex]; }
+            get{ return members[(ParamId)aIndex]; }
         }
 
         /// <summary>Saves the file. This method use serialization.</summary>

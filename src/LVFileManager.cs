@@ -263,7 +263,7 @@ namespace RaltaLia
 			if (aDefaultType.IsSubclassOf(typeof(LVFile)))
 			{
 				aDefaultType.GetMethod("ExportFile", new Type[]{aDefaultType, typeof(string)}).
-					Invoke(null, new object[] {files[CurrentID], aPath});
+					Invoke(null, new object[] {files[aID], aPath});
 			}
 		}
 
