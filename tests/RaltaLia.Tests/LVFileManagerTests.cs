@@ -104,7 +104,8 @@ namespace RaltaLia.Tests
             Assert.False(File.Exists(InFolder("doc.lvf")));
 
             Assert.Equal(1, manager.Open(InFolder("other.lvf")));
-            Assert.Equal("other", manager.CurrentFile.Name);
+            Assert.Same(manager[imported], manager.CurrentFile);
+            Assert.Equal("other", manager[imported].Name);
             Assert.False(manager.CurrentFile.Modified);
         }
 
@@ -175,7 +176,8 @@ namespace RaltaLia.Tests
             int old = manager.OpenObselete(InFolder("old.doc"), typeof(CallerDocument));
             int imported = manager.Import(InFolder("other.txt"), typeof(CallerDocument));
             Assert.Equal("old", manager[old].Name);
-            Assert.Equal("other", manager.CurrentFile.Name);
+            Assert.Same(manager[imported], manager.CurrentFile);
+            Assert.Equal("other", manager[imported].Name);
 
             manager.Export(old, InFolder("out.csv"), typeof(CallerDocument));
             Assert.Same(manager[old], CallerDocument.Exported);
