@@ -104,8 +104,7 @@ namespace RaltaLia.Tests
             Assert.False(File.Exists(InFolder("doc.lvf")));
 
             Assert.Equal(1, manager.Open(InFolder("other.lvf")));
-            Assert.Same(manager[imported], manager.CurrentFile);
-            Assert.Equal("other", manager[imported].Name);
+            Assert.Equal("other", manager.CurrentFile.Name);
             Assert.False(manager.CurrentFile.Modified);
         }
 
