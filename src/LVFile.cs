@@ -217,8 +217,14 @@ namespace RaltaLia
             Stream fs = File.Open(FileName, FileMode.Create);
             BinaryFormatter bf = new BinaryFormatter();
             //Serialize the LVFile and its fields
-            bf.Serialize(fs, this);
-            fs.Close();
+            try
+            {
+                bf.Serialize(fs, this);
+            }
+            finally
+            {
+                fs.Close();
+            }
             modified = false;
         }
 
@@ -235,8 +241,14 @@ namespace RaltaLia
             Stream fs = File.Open(aFileName, FileMode.Create);
             BinaryFormatter bf = new BinaryFormatter();
             //Serialize the LVFile and its fields
-            bf.Serialize(fs, this);
-            fs.Close();
+            try
+            {
+                bf.Serialize(fs, this);
+            }
+            finally
+            {
+                fs.Close();
+            }
             FileName = aFileName;
             modified = false;
         }
@@ -253,6 +265,7 @@ namespace RaltaLia
             LVFile lvf;
             Stream fs = null;
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new LVFileBinder();
             try
             {
                 fs = File.Open(aFileName, FileMode.Open, FileAccess.ReadWrite);

@@ -341,7 +341,7 @@ namespace RaltaLia
 			for (int i = 0; i < files.Count; i++)
 			{
 				if (files[i] != null)
-					((LVFile)files[i]).Save();
+					Save(i);
 			}
 		}
 
@@ -413,7 +413,7 @@ namespace RaltaLia
 		{
 			get
 			{
-				if (aIndex < files.Count && currentId != -1)
+				if (aIndex < files.Count && aIndex >= 0)
 					return (LVFile)files[aIndex];
 				else
 					return null;

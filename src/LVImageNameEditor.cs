@@ -17,15 +17,17 @@ namespace RaltaLia
 			System.IServiceProvider provider, 
 			object value)
 		{
-			OpenFileDialog ofd = new OpenFileDialog();
-			ofd.Multiselect = false;
-			ofd.Filter = LVLanguage.GetText("LKEY_12", Assembly.GetExecutingAssembly());
-			ofd.CheckFileExists = true;
-			ofd.ShowDialog();
-			if (ofd.FileName == "")
-				return value;
-			else
-				return ofd.FileName;
+			using (OpenFileDialog ofd = new OpenFileDialog())
+			{
+				ofd.Multiselect = false;
+				ofd.Filter = LVLanguage.GetText("LKEY_12", Assembly.GetExecutingAssembly());
+				ofd.CheckFileExists = true;
+				ofd.ShowDialog();
+				if (ofd.FileName == "")
+					return value;
+				else
+					return ofd.FileName;
+			}
 		}
 	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace RaltaLia.Tests
@@ -15,6 +17,25 @@ namespace RaltaLia.Tests
         /// <summary>Folder of the test's files, removed after the test.</summary>
         private string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
+        /// <summary>Another serializable type, that notes when it is read back.</summary>
+        [Serializable]
+        private class NotADocument : ISerializable
+        {
+            public static bool Read;
+
+            public NotADocument()
+            {
+            }
+
+            protected NotADocument(SerializationInfo info, StreamingContext ctxt)
+            {
+                Read = true;
+            }
+
+            public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
+            {
+            }
+        }
         #endregion
         #region Setup
 
@@ -90,6 +111,11 @@ namespace RaltaLia.Tests
             File.WriteAllText(InFolder("text.txt"), "not a document");
             Assert.Equal(-1, manager.Open(InFolder("text.txt")));
             Assert.Equal(-1, manager.Open(InFolder("missing.lvf")));
+
+            using (Stream fs = File.Create(InFolder("other.bin")))
+                new BinaryFormatter().Serialize(fs, new NotADocument());
+            Assert.Equal(-1, manager.Open(InFolder("other.bin")));
+            Assert.False(NotADocument.Read);
         }
 
         [Fact]
@@ -106,6 +132,10 @@ namespace RaltaLia.Tests
             Assert.Equal(1, manager.Open(InFolder("other.lvf")));
             Assert.Equal("other", manager.CurrentFile.Name);
             Assert.False(manager.CurrentFile.Modified);
+
+            manager.SaveAll();
+            Assert.False(File.Exists(InFolder("doc.lvf")));
+            Assert.False(File.Exists(InFolder("other.lvf")));
         }
 
         [Fact]
