@@ -12,10 +12,7 @@ namespace RaltaLia.Tests
     /// </summary>
     public class LVFileManagerTests : IDisposable
     {
-        #region Fields
-
-        /// <summary>Folder of the test's files, removed after the test.</summary>
-        private string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        #region NotADocument
 
         /// <summary>Another serializable type, that notes when it is read back.</summary>
         [Serializable]
@@ -36,6 +33,12 @@ namespace RaltaLia.Tests
             {
             }
         }
+        #endregion
+        #region Fields
+
+        /// <summary>Folder of the test's files, removed after the test.</summary>
+        private string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+
         #endregion
         #region Setup
 
