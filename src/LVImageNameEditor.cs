@@ -2,11 +2,11 @@ namespace RaltaLia
 {
 	using System.Reflection;
 	using System.Windows.Forms;
-	using np = System.Windows.Forms.Design;
+	using System.Windows.Forms.Design;
 
 	using RaltaLia.Localization;
 
-	public class LVImageNameEditor : np.FileNameEditor
+	public class LVImageNameEditor : FileNameEditor
 	{
 		public LVImageNameEditor()
 		{
