@@ -138,10 +138,10 @@ namespace RaltaLia
         /// <returns></returns>
         public int New(LVFile aFile)
         {
-            int id =files.Add(aFile);
-            ((LVFile)files[id]).Id = id;
-            ((LVFile)files[id]).FileChanged += new FileEventHandler(LVFileManager_FileChanged);
-            ((LVFile)files[id]).FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
+            int id = files.Add(aFile);
+            aFile.Id = id;
+            aFile.FileChanged += new FileEventHandler(LVFileManager_FileChanged);
+            aFile.FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
             CurrentID = id;
 
             nbOpenedFiles++;
@@ -171,9 +171,9 @@ namespace RaltaLia
 		    if (newfile != null)
 			{
 				id = files.Add(newfile);
-				((LVFile)files[id]).Id = id;
-				((LVFile)files[id]).FileChanged += new FileEventHandler(LVFileManager_FileChanged);
-				((LVFile)files[id]).FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
+				newfile.Id = id;
+				newfile.FileChanged += new FileEventHandler(LVFileManager_FileChanged);
+				newfile.FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
 				CurrentID = id;
 
 				nbOpenedFiles++;
@@ -205,9 +205,9 @@ namespace RaltaLia
 				if (newfile != null)
 				{
 					id = files.Add(newfile);
-					((LVFile)files[id]).Id = id;
-					((LVFile)files[id]).FileChanged += new FileEventHandler(LVFileManager_FileChanged);
-					((LVFile)files[id]).FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
+					newfile.Id = id;
+					newfile.FileChanged += new FileEventHandler(LVFileManager_FileChanged);
+					newfile.FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
 					CurrentID = id;
 					nbOpenedFiles++;
 
@@ -238,9 +238,9 @@ namespace RaltaLia
 				if (newfile != null)
 				{
 					id = files.Add(newfile);
-					((LVFile)files[id]).Id = id;
-					((LVFile)files[id]).FileChanged += new FileEventHandler(LVFileManager_FileChanged);
-					((LVFile)files[id]).FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
+					newfile.Id = id;
+					newfile.FileChanged += new FileEventHandler(LVFileManager_FileChanged);
+					newfile.FileDeleted += new FileEventHandler(LVFileManager_FileDeleted);
 					CurrentID = id;
 					nbOpenedFiles++;
 

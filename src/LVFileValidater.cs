@@ -18,7 +18,7 @@ namespace RaltaLia
 				if (val.ToString() != "")
 				{
 					if (!File.Exists((string)val))
-						throw new LVValidaterException(string.Format(LVLanguage.GetText("LKEY_16", Assembly.GetExecutingAssembly()),(string)val));
+						throw new LVValidaterException(string.Format(LVLanguage.GetText("LKEY_16", Assembly.GetExecutingAssembly()), val));
 					isvalid = true;
 				}
 				else
