@@ -307,8 +307,7 @@ namespace RaltaLia
 
         public static LVFile OpenExt(string aFileName)
         {
-            LVFile lvf;
-            lvf = new LVFile();
+            LVFile lvf = new LVFile();
             lvf.NeverBeenSaved = false;
             lvf.FileName = aFileName;
             lvf.FileChanged += new FileEventHandler(lvf.OnFileChanged);
@@ -439,8 +438,7 @@ namespace RaltaLia
 		/// <returns>True if answer is Yes</returns>
 		protected static bool ShowObsoleteFileFormat()
 		{
-			DialogResult result;
-			result = MessageBox.Show(LVLanguage.GetText("LKEY_24", Assembly.GetExecutingAssembly()),
+			DialogResult result = MessageBox.Show(LVLanguage.GetText("LKEY_24", Assembly.GetExecutingAssembly()),
 				LVLanguage.GetText("LKEY_23", Assembly.GetExecutingAssembly()), MessageBoxButtons.YesNo);
 			if (result == DialogResult.Yes)
 				return true;

@@ -25,8 +25,7 @@ namespace RaltaLia
 		/// </summary>
 		public string GetHexValue()
         {
-            string hex = String.Format("{0:X2}", dataValue);
-            return hex;
+            return String.Format("{0:X2}", dataValue);
         }
 
 		/// <summary>
@@ -34,10 +33,9 @@ namespace RaltaLia
 		/// </summary>
 		public string GetHighBin()
 		{
-            string x = Convert.ToString(dataValue / 16, 2);
-            int value = Convert.ToInt32(x, 10);
-            x = String.Format("{0:0000}", value);
-            return x;
+            string bin = Convert.ToString(dataValue / 16, 2);
+            int value = Convert.ToInt32(bin, 10);
+            return String.Format("{0:0000}", value);
         }
 
 		/// <summary>
@@ -45,10 +43,9 @@ namespace RaltaLia
 		/// </summary>
 		public string GetLowBin()
 		{
-            string x = Convert.ToString(dataValue - dataValue / 16 * 16, 2);
-            int value = Convert.ToInt32(x, 10);
-            x = String.Format("{0:0000}", value);
-            return x;
+            string bin = Convert.ToString(dataValue - dataValue / 16 * 16, 2);
+            int value = Convert.ToInt32(bin, 10);
+            return String.Format("{0:0000}", value);
 		}
 		#endregion
 	}
