@@ -8,7 +8,7 @@ using Xunit;
 namespace RaltaLia.Tests
 {
     /// <summary>
-    /// Tests of the document jobs of LVFileManager and LVFile.
+    /// Tests of the documents of LVFileManager and LVFile.
     /// </summary>
     public class LVFileManagerTests : IDisposable
     {
